@@ -1,0 +1,9 @@
+namespace MediaProtect.Model
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class PublicAccessEntry
+    {
+    }
+}
