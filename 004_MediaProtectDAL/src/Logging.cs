@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MediaProtect.DAL.Helpers;
 using MediaProtect.DAL.Model;
 using Umbraco.Core;
 
@@ -25,6 +26,7 @@ namespace MediaProtect.DAL
             {
                 MediaId = mediaId,
                 Path = path,
+                MediaName = NodeHelper.GetNode(mediaId)?.Name,
                 Protected = isProtected,
                 UserName = userName,
                 UserIP = userIP,

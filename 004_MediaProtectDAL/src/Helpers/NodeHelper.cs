@@ -1,5 +1,6 @@
 using System;
 using MediaProtect.Core.Helpers;
+using Umbraco.Core.Models;
 
 namespace MediaProtect.DAL.Helpers
 {
@@ -27,6 +28,16 @@ namespace MediaProtect.DAL.Helpers
         {
             // Yields 0 when no node has this Guid, for example for Guid.Empty.
             return ContextHelper.DataBase.ExecuteScalar<int>("Select id from umbracoNode where uniqueID = @0", nodeGuid);
+        }
+
+        /// <summary>
+        /// Get a node (content or media) by its id
+        /// </summary>
+        /// <param name="nodeId">NodeId (int)</param>
+        /// <returns>The node, or null when no node has this id</returns>
+        public static IUmbracoEntity GetNode(int nodeId)
+        {
+            return ContextHelper.Services.EntityService.Get(nodeId);
         }
     }
 }

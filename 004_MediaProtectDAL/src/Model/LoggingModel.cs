@@ -35,7 +35,8 @@ namespace MediaProtect.DAL.Model
         /// <summary>
         /// Gets/Sets the Media Name
         /// </summary>
-        [ResultColumn]
+        [Column("MediaName")]
+        [NullSetting(NullSetting = NullSettings.Null)]
         [JsonProperty("mediaName")]
         public string MediaName { get; set; }
         /// <summary>

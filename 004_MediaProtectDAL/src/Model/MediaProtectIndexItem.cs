@@ -95,7 +95,7 @@ namespace MediaProtect.DAL.Model
         /// <summary>
         /// Gets or sets the indexing date time.
         /// </summary>
-        [Column("IndexDateTime")]
+        [Column("LastUpdateDate")]
         public DateTime IndexDateTime
         {
             get
