@@ -1,9 +1,12 @@
 using System;
 using System.IO;
-using MediaProtect.DAL.Model;
-using MediaProtect.DAL.Repository;
+using System.Security.Principal;
+using System.Web;
+using System.Xml;
+using MediaProtect.Helpers;
 using Umbraco.Core;
 using Umbraco.Core.Models;
+using Umbraco.Web.Security;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -11,32 +14,38 @@ using Xunit;
 namespace MediaProtect.Tests
 {
     /// <summary>
-    /// Boots the host once, on a site folder of the tests' own and the database that the
-    /// environment variable umbracoDbDSN names.
+    /// Boots the host once, on a site folder of the tests' own laid out from the site template
+    /// and the plug-in's App_Plugins, with the database that the environment variable
+    /// umbracoDbDSN names. The plug-in installs itself at that first start.
     /// </summary>
     public class HostFixture
     {
         private static readonly object Locker = new object();
-        private static string _siteFolder;
 
         public HostFixture()
         {
             lock (Locker)
             {
-                if (_siteFolder != null)
+                if (SiteFolder != null)
                 {
                     return;
                 }
-                _siteFolder = Path.Combine(Path.GetTempPath(), "mediaprotect-site-" + Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(_siteFolder);
-                UmbracoApplicationBase.Boot(_siteFolder);
-                new CreateDTO<LoggingModel>().Install();
-                new CreateDTO<MediaProtectIndexItem>().Install();
-                new CreateDTO<MediaProtectAccessDTO>().Install();
+                var siteFolder = Path.Combine(Path.GetTempPath(), "mediaprotect-site-" + Guid.NewGuid().ToString("N"));
+                Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "site-template"), siteFolder);
+                Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Plugins"), Path.Combine(siteFolder, "App_Plugins"));
+                Directory.CreateDirectory(Path.Combine(siteFolder, "App_Data", "TEMP", "ClientDependency"));
+                File.WriteAllText(Path.Combine(siteFolder, "App_Data", "TEMP", "ClientDependency", "old.js"), "//");
+                SiteFolder = siteFolder;
+                UmbracoApplicationBase.Boot(siteFolder);
             }
         }
 
-        public string SiteFolder { get { return _siteFolder; } }
+        public static string SiteFolder { get; private set; }
+
+        public static string ConfigFile
+        {
+            get { return Path.Combine(SiteFolder, "App_Plugins", "mediaprotect", "config", "mediaprotect.config"); }
+        }
 
         /// <summary>Saves a media item through the host's media service; a file gets its umbracoFile.</summary>
         public static IMedia CreateMedia(string name, int parentId = -1, string file = null)
@@ -49,6 +58,42 @@ namespace MediaProtect.Tests
             }
             mediaService.Save(media);
             return media;
+        }
+
+        /// <summary>A content page, such as a login or no-access page.</summary>
+        public static IContent CreatePage(string name)
+        {
+            return ApplicationContext.Current.Services.ContentService.CreateContentWithIdentity(name, -1, "Page");
+        }
+
+        /// <summary>A request signed in as a member, as a back-office user, or (null) by nobody.</summary>
+        public static void SignIn(string name, bool backOffice = false)
+        {
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(TextWriter.Null));
+            if (name != null)
+            {
+                HttpContext.Current.User = new GenericPrincipal(new GenericIdentity(name, backOffice ? WebSecurity.BackOfficeAuthenticationType : "UmbracoMember"), new string[0]);
+            }
+        }
+
+        /// <summary>Sets a setting of mediaprotect.config (an element's text or an attribute) and drops the cached settings.</summary>
+        public static void SetSetting(string xpath, string value)
+        {
+            var config = new XmlDocument();
+            config.Load(ConfigFile);
+            config.SelectSingleNode(xpath).InnerXml = value;
+            config.Save(ConfigFile);
+            CachingHelper.ClearCache(true);
+        }
+
+        private static void Copy(string from, string to)
+        {
+            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(to, file.Substring(from.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target, true);
+            }
         }
     }
 

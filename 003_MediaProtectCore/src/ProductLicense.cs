@@ -27,14 +27,13 @@ namespace MediaProtect.Core
         {
             get
             {
-                // This is a double-checked pattern, but the null test is not repeated inside the
-                // lock. Two threads that both see null can each build a Validator, and the last
-                // one assigned wins.
+                // Double-checked: the null test is repeated inside the lock, so two threads that
+                // both see null still build one Validator.
                 if (_instance == null)
                 {
                     lock (Locker)
                     {
-                        _instance = new Validator(
+                        _instance = _instance ?? new Validator(
                             string.Format("376447c2-adf8-4a50-aa46-c0dc57118534"),
                             string.Format("MediaProtect"), string.Format("2c@0-$8Aka0?90:xDC7:6&Zeh/8b#2_UQ"),
                             string.Format("3444F803-11B1-4F08-91F0-C1174D2735A7"), 1);

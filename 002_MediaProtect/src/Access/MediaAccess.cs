@@ -272,10 +272,7 @@ namespace MediaProtect.Access
             }
             else
             {
-                // Matches rule ids against path.ToList(), which is not the reversed per-segment
-                // walk used elsewhere, so the first rule in storage order that matches is taken.
-                // That may not be the nearest ancestor.
-                AccessConfiguration config = (from c in GetAccessConfigsList() where media.GetPath().ToList().Contains(c.NodeId.ToString()) select c).FirstOrDefault();
+                AccessConfiguration config = GetNodeAccessConfig(media.GetPath());
                 rootNoRightsId = config?.NoRightsNodeId ?? 0;
             }
             return rootNoRightsId;
@@ -362,7 +359,7 @@ namespace MediaProtect.Access
                     LogHelper.LogError<MediaAccess>("ProtectMedia failed", exception);
                     // The underlying exception is logged but replaced with a localised message for
                     // callers.
-                    throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaProtect.ProtectMediaError"));
+                    throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaProtectingError"));
                 }
             }
         }
@@ -379,7 +376,7 @@ namespace MediaProtect.Access
                 catch (Exception exception)
                 {
                     LogHelper.LogError<MediaAccess>("RemoveProtection failed", exception);
-                    throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaProtect.RemoveProtectionError"));
+                    throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaRemoveprotectionError"));
                 }
             }
         }
@@ -403,7 +400,7 @@ namespace MediaProtect.Access
                 catch (Exception exception)
                 {
                     LogHelper.LogError<MediaAccess>("AddMembershipRoleToMedia failed", exception);
-                    throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaProtect.AddMembershipRoleToMediaError"));
+                    throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaAddRoleProtectionError"));
                 }
             }
         }
@@ -422,7 +419,7 @@ namespace MediaProtect.Access
                 catch (Exception exception)
                 {
                     LogHelper.LogError<MediaAccess>("RemoveMembershipRoleFromMedia failed", exception);
-                    throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaProtect.DeleteMembershipRoleError"));
+                    throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaRemoveMemberGroupProtectionError"));
                 }
             }
         }
@@ -443,13 +440,13 @@ namespace MediaProtect.Access
                 catch (Exception exception)
                 {
                     LogHelper.LogError<MediaAccess>("RemoveMembershipUserFromMedia failed", exception);
-                    throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaProtect.DeleteMembershipUserError"));
+                    throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaRemoveMemberProtectionError"));
                 }
             }
         }
 
         /// <summary>
-        /// Unlike roles, usernames are appended without a duplicate check.
+        /// Like roles, a user name is added only once.
         /// </summary>
         public static void AddMembershipUserToMedia(int nodeId, string userName)
         {
@@ -459,7 +456,7 @@ namespace MediaProtect.Access
                 {
                     AccessConfiguration accessConfiguration = GetConfigForNode(nodeId);
                     List<string> users = accessConfiguration.Username.ToList();
-                    users.Add(userName);
+                    users.AddUniqueItem(userName);
                     accessConfiguration.Username = users.ToCsv();
                     SingleTon<MediaAccessHelper>.Instance.StoreAccessConfiguration(accessConfiguration);
                     CachingHelper.ClearCache();
@@ -467,7 +464,7 @@ namespace MediaProtect.Access
                 catch (Exception exception)
                 {
                     LogHelper.LogError<MediaAccess>("AddMembershipUserToMedia failed", exception);
-                    throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaProtect.AddMembershipUserToMediaError"));
+                    throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaAddMemberProtectionError"));
                 }
             }
         }

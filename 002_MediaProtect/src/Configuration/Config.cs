@@ -382,7 +382,7 @@ namespace MediaProtect.Configuration
                     
                     if (string.IsNullOrEmpty(provider))
                     {
-                        provider = "MediaProtect.Repository.Authentication.DefaultUmbracoAuthenticationProvider";
+                        provider = "MediaProtect.Providers.AuthenticationProvider.UmbracoAuthenticationProvider";
                     }
                     CachingHelper.AddToCache(provider, XmlConfiguredAuthenticationProvider, ConfigFile);
                 }
@@ -415,9 +415,7 @@ namespace MediaProtect.Configuration
                     else
                     {
                         returnEnabled = false;
-                        // This caches under the dialog key, not the return-url key. The return-url
-                        // value therefore stays uncached and is looked up again on each read.
-                        CachingHelper.AddToCache(returnEnabled, XmlVariousSettings + XmlDisableMediaprotectDialog);
+                        CachingHelper.AddToCache(returnEnabled, XmlVariousSettings + XmlDisableMediaprotectReturnUrl);
                     }
                 }
 

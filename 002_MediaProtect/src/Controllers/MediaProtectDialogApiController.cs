@@ -7,7 +7,6 @@ using MediaProtect.Core.Events;
 using MediaProtect.Core.Helpers;
 using MediaProtect.DAL.Helpers;
 using MediaProtect.Model;
-using MediaProtect.Model.Login;
 using MediaProtect.Repository.Authentication;
 using MediaProtect.Resources.Helpers;
 using Umbraco.Web.Mvc;
@@ -35,11 +34,11 @@ namespace MediaProtect.Controllers
             {
                 if (string.IsNullOrWhiteSpace(model.UserName))
                 {
-                    result.ErrorMessages.Add(ResourceHelper.Current.GetStringResource("txtMPFeedbackEnterNameAlert"));
+                    result.ErrorMessages.Add(ResourceHelper.Current.GetStringResource("DialogErrorUserNameRequired"));
                 }
                 if (string.IsNullOrWhiteSpace(model.Password))
                 {
-                    result.ErrorMessages.Add(ResourceHelper.Current.GetStringResource("txtMPFeedbackMediaPasswordAlert"));
+                    result.ErrorMessages.Add(ResourceHelper.Current.GetStringResource("DialogErrorPasswordRequired"));
                 }
             }
             if (model.DialogState == DialogState.RoleProtection)
@@ -47,17 +46,17 @@ namespace MediaProtect.Controllers
                 // RoleInfo must not be null here, or this line throws before the check runs.
                 if (!model.RoleInfo.SelectedRoles.AnyAndNotNull())
                 {
-                    result.ErrorMessages.Add(ResourceHelper.Current.GetStringResource("txtMPFeedbackRoleAlert"));
+                    result.ErrorMessages.Add(ResourceHelper.Current.GetStringResource("DailogErrorRolesRequired"));
                 }
             }
 
             if (model.LoginNodeId < 1)
             {
-                result.ErrorMessages.Add(ResourceHelper.Current.GetStringResource("DialogModel_LoginNodeId_Missing"));
+                result.ErrorMessages.Add(ResourceHelper.Current.GetStringResource("DailogErrorLoginRequired"));
             }
             if (model.NoRightsNodeId < 1)
             {
-                result.ErrorMessages.Add(ResourceHelper.Current.GetStringResource("DialogModel_NoRightsNodeId_Missing"));
+                result.ErrorMessages.Add(ResourceHelper.Current.GetStringResource("DailogErrorNoRightsRequired"));
             }
 
 
@@ -103,8 +102,8 @@ namespace MediaProtect.Controllers
 
             return new StatusMessage
             {
-                Header = ResourceHelper.Current.GetStringResource("txtMPFeedbackSuccess"),
-                Description = string.Format(ResourceHelper.Current.GetStringResource("save_success"), NodeHelper.GetNode(model.NodeId).Name)
+                Header = ResourceHelper.Current.GetStringResource("DialogSavedHeader"),
+                Description = string.Format(ResourceHelper.Current.GetStringResource("DialogSaved"), NodeHelper.GetNode(model.NodeId).Name)
             };
         }
 
@@ -119,8 +118,8 @@ namespace MediaProtect.Controllers
             return new StatusMessage
             {
 
-                Header = ResourceHelper.Current.GetStringResource("txtMPFeedbackSuccess"),
-                Description = string.Format(ResourceHelper.Current.GetStringResource("delete_success"), NodeHelper.GetNode(model.NodeId).Name)
+                Header = ResourceHelper.Current.GetStringResource("DialogRemovedHeader"),
+                Description = string.Format(ResourceHelper.Current.GetStringResource("DialogRemoved"), NodeHelper.GetNode(model.NodeId).Name)
             };
         }
 
@@ -163,7 +162,7 @@ namespace MediaProtect.Controllers
 
             foreach (var roleName in SingleTon<AuthenticationRepository>.Instance.GetAllRoles())
             {
-                if (MediaAccess.GetMediaItemAccessPersistedOnGroup(nodeId, roleName))
+                if (MediaAccess.IsProtectedBySimpleProtectionInternal(nodeId, roleName))
                 {
                     model.RoleInfo.SelectedRoles.Add(roleName);
                 }
@@ -174,7 +173,7 @@ namespace MediaProtect.Controllers
             }
             // Both dialog state and page ids come from stored data only when the item is
             // protected. Otherwise the configured defaults are used.
-            if (MediaAccess.IsMediaItemProtected(nodeId))
+            if (MediaAccess.IsProtectedBySimpleProtectionInternal(nodeId))
             {
                 model.DialogState = MediaAccess.IsProtectedBySimpleProtection(nodeId) ? DialogState.UserNameProtection : DialogState.RoleProtection;
                 InitializeLoginSelectModel(nodeId, model);
@@ -209,7 +208,7 @@ namespace MediaProtect.Controllers
             {
                 // If the stored node can't be resolved, the exception is swallowed and the model
                 // keeps its default login node.
-                var node = NodeHelper.GetNode(MediaAccess.GetLoginNodeId(mediaItemId));
+                var node = NodeHelper.GetNode(MediaAccess.GetSimpleProtectNodeIdInternal(mediaItemId));
                 model.LoginNodeId = node.Id;
                 model.LoginNodeName = node.Name;
             }
@@ -225,7 +224,7 @@ namespace MediaProtect.Controllers
             {
                 // If the stored node can't be resolved, the error is swallowed and the model keeps
                 // its default no-rights node.
-                var node = NodeHelper.GetNode(MediaAccess.GetNoLoginNodeId(mediaItemId));
+                var node = NodeHelper.GetNode(MediaAccess.GetLegacyMediaProtectNodeIdInternal(mediaItemId));
                 model.NoRightsNodeId = node.Id;
                 model.NoRightsNodeName = node.Name;
             }

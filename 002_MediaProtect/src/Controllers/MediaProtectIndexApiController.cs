@@ -17,8 +17,8 @@ namespace MediaProtect.Controllers
             // index.
             IndexHelper.Rebuild();
             var model = GetStatus();
-            model.ReindexStatusHeader = ResourceHelper.Current.GetStringResource("txtMPFeedbackReindexHeader");
-            model.ReindexStatusMessage = ResourceHelper.Current.GetStringResource("txtMPFeedbackReindexMessage");
+            model.ReindexStatusHeader = ResourceHelper.Current.GetStringResource("ReindexStatusHeader");
+            model.ReindexStatusMessage = ResourceHelper.Current.GetStringResource("ReindexStatusDescription");
             return model;
         }
 
@@ -45,7 +45,7 @@ namespace MediaProtect.Controllers
                 TrialMode = ProductLicense.Instance.IsTrial(),
                 LicenseError = !ProductLicense.Instance.IsValid(),
                 LicenseErrorMessage = ProductLicense.Instance.GetInvalidLicenseMessage(),
-                IndexStatusMessage = count > 0 ? string.Format(ResourceHelper.Current.GetStringResource("txtMPFeedbackIndexResultText"), count, lastUpdate) : ResourceHelper.Current.GetStringResource("txtMPFeedbackIndexResultTextEmpty")
+                IndexStatusMessage = count > 0 ? string.Format(ResourceHelper.Current.GetStringResource("IndexDialogStatusMessage"), count, lastUpdate) : ResourceHelper.Current.GetStringResource("IndexDialogStatusNoResult")
             };
         }
     }

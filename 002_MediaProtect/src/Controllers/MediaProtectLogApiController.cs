@@ -31,7 +31,7 @@ namespace MediaProtect.Controllers
             // currentPage counts from 1. A page of 0 or less gives a negative skip, which Skip
             // treats as 0, so the first page comes back.
             model.LogEntries = allRecords.Skip((currentPage - 1) * pageSize).Take(pageSize).ToList();
-            model.DeleteLogMessage = ResourceHelper.Current.GetStringResource("txtMPLogDelete");
+            model.DeleteLogMessage = ResourceHelper.Current.GetStringResource("ButtonDeleteConfirmText");
             return model;
         }
 

@@ -25,8 +25,8 @@ namespace MediaProtect.Install
         private static void Update()
         {
             //Update
-            var seedVersion = new SemVersion(0, 0, 0, String.Empty, String.Empty);
-            var dbVersion = ApplicationContext.Current.Services.MigrationEntryService.GetAll("MediaProtect").OrderByDescending(x => x.Version).FirstOrDefault();
+            var seedVersion = new SemVersion(0, 0, 0);
+            var dbVersion = ApplicationContext.Current.Services.MigrationEntryService.GetAll("MediaProtect").OrderByDescending(x => x.Version, SemVersion.PrecedenceComparer).FirstOrDefault();
             if (dbVersion != null)
             {
                 seedVersion = dbVersion.Version;

@@ -72,9 +72,7 @@ namespace MediaProtect.Install.Migrations
             var access = new CreateDTO<MediaProtectAccessDTO>();
             access.UnInstall();
 
-            // The Name differs from the one used in Up; removal is matched by the properties shown
-            // here.
-            var installerBroken = new InstallHttpModule { Name = "settings", TypeName = "MediaProtect.Modules.MediaProtectModule" };
+            var installerBroken = new InstallHttpModule { Name = "MediaProtect Http Module", TypeName = "MediaProtect.Modules.MediaProtectModule" };
             installerBroken.UnInstall();
 
             //Dashboards

@@ -15,3 +15,16 @@ namespace Umbraco.Core.Events
         public IEnumerable<TEntity> SavedEntities { get; private set; }
     }
 }
+
+namespace Umbraco.Core.Events
+{
+    public class DeleteEventArgs<TEntity> : System.EventArgs
+    {
+        public DeleteEventArgs(IEnumerable<TEntity> deletedEntities)
+        {
+            DeletedEntities = deletedEntities;
+        }
+
+        public IEnumerable<TEntity> DeletedEntities { get; private set; }
+    }
+}

@@ -20,3 +20,23 @@ namespace Umbraco.Core.IO
         public static string Data { get { return "~/App_Data"; } }
     }
 }
+
+namespace Umbraco.Core.IO
+{
+    /// <summary>Files below a folder of the site.</summary>
+    public class PhysicalFileSystem
+    {
+        private readonly string _rootPath;
+
+        public PhysicalFileSystem(string virtualRoot)
+        {
+            _rootPath = IOHelper.MapPath(virtualRoot);
+        }
+
+        /// <summary>A full path, or a path relative to the folder.</summary>
+        public bool FileExists(string path)
+        {
+            return File.Exists(Path.Combine(_rootPath, path));
+        }
+    }
+}

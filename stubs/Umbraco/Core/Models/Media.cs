@@ -12,6 +12,7 @@ namespace Umbraco.Core.Models
         string Name { get; }
         int ParentId { get; }
         string Path { get; }
+        Guid NodeObjectTypeId { get; }
     }
 
     public interface IMedia : IUmbracoEntity
@@ -31,9 +32,10 @@ namespace Umbraco.Core.Models
         public int ParentId { get; set; }
         public string Path { get; set; }
         public bool Trashed { get; set; }
+        public Guid NodeObjectTypeId { get; set; }
     }
 
-    public class Media : UmbracoEntity, IMedia
+    public class Media : UmbracoEntity, IMedia, IPublishedContent
     {
         internal readonly Dictionary<string, object> Properties = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
@@ -41,6 +43,7 @@ namespace Umbraco.Core.Models
         {
             Name = name;
             ParentId = parentId;
+            NodeObjectTypeId = Constants.ObjectTypes.MediaGuid;
         }
 
         public bool HasProperty(string propertyTypeAlias)

@@ -19,7 +19,7 @@ namespace Umbraco.Core.Services
 
     public class MediaService : IMediaService
     {
-        public const string ObjectType = "b796f64c-1f99-4ffb-b886-4bf4bc011a9c";
+        private const string ObjectType = Constants.ObjectTypes.Media;
 
         private readonly UmbracoDatabase _database;
 

@@ -11,10 +11,23 @@ namespace Umbraco.Core.Services
         {
             MediaService = new MediaService(database);
             EntityService = new EntityService(database);
+            ContentService = new ContentService(database);
+            var memberService = new MemberService(database);
+            MemberService = memberService;
+            MemberTypeService = memberService;
+            UserService = memberService;
+            PublicAccessService = new PublicAccessService(database);
+            MigrationEntryService = new MigrationEntryService(database);
         }
 
         public IMediaService MediaService { get; private set; }
         public IEntityService EntityService { get; private set; }
+        public IContentService ContentService { get; private set; }
+        public IMemberService MemberService { get; private set; }
+        public IMemberTypeService MemberTypeService { get; private set; }
+        public MemberService UserService { get; private set; }
+        public IPublicAccessService PublicAccessService { get; private set; }
+        public IMigrationEntryService MigrationEntryService { get; private set; }
     }
 
     public interface IEntityService
@@ -34,7 +47,7 @@ namespace Umbraco.Core.Services
 
         public IUmbracoEntity Get(int id)
         {
-            return _database.FirstOrDefault<UmbracoEntity>("SELECT id, uniqueID AS `Key`, text AS Name, parentID AS ParentId, path, trashed FROM umbracoNode WHERE id = @0", id);
+            return _database.FirstOrDefault<UmbracoEntity>("SELECT id, uniqueID AS `Key`, text AS Name, parentID AS ParentId, path, trashed, nodeObjectType AS NodeObjectTypeId FROM umbracoNode WHERE id = @0", id);
         }
 
         /// <summary>Adds a node under the parent's path and returns its id.</summary>
