@@ -66,10 +66,10 @@ namespace MediaProtect.Tests
             return ApplicationContext.Current.Services.ContentService.CreateContentWithIdentity(name, -1, "Page");
         }
 
-        /// <summary>A request signed in as a member, as a back-office user, or (null) by nobody.</summary>
-        public static void SignIn(string name, bool backOffice = false)
+        /// <summary>A request for the url, signed in as a member, as a back-office user, or (null) by nobody.</summary>
+        public static void SignIn(string name, bool backOffice = false, string url = "/", params string[] headers)
         {
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(TextWriter.Null));
+            HttpContext.Current = new HttpContext(new WorkerRequest(url, headers));
             if (name != null)
             {
                 HttpContext.Current.User = new GenericPrincipal(new GenericIdentity(name, backOffice ? WebSecurity.BackOfficeAuthenticationType : "UmbracoMember"), new string[0]);
@@ -95,6 +95,28 @@ namespace MediaProtect.Tests
                 File.Copy(file, target, true);
             }
         }
+    }
+
+    /// <summary>A request from 127.0.0.1 for a url ("/path?query") with headers ("Name: value").</summary>
+    internal class WorkerRequest : System.Web.Hosting.SimpleWorkerRequest
+    {
+        private readonly string _path;
+        private readonly string _query;
+        private readonly string[][] _headers;
+
+        public WorkerRequest(string url, string[] headers)
+            : base(url.Split('?')[0].TrimStart('/'), url.Contains("?") ? url.Substring(url.IndexOf('?') + 1) : string.Empty, TextWriter.Null)
+        {
+            _path = url.Split('?')[0];
+            _query = url.Contains("?") ? url.Substring(url.IndexOf('?') + 1) : string.Empty;
+            _headers = Array.ConvertAll(headers, h => h.Split(new[] { ": " }, 2, StringSplitOptions.None));
+        }
+
+        public override string GetUriPath() { return _path; }
+        public override string GetQueryString() { return _query; }
+        public override string GetRawUrl() { return _query.Length == 0 ? _path : _path + "?" + _query; }
+        public override string GetRemoteAddress() { return "127.0.0.1"; }
+        public override string[][] GetUnknownRequestHeaders() { return _headers; }
     }
 
     [CollectionDefinition("Host")]

@@ -5,11 +5,24 @@ using Umbraco.Web.Security;
 
 namespace Umbraco.Web.WebApi
 {
+    /// <summary>Only a signed-in back-office user may call it.</summary>
+    [UmbracoAuthorize]
     public abstract class UmbracoAuthorizedApiController : ApiController
     {
         public WebSecurity Security
         {
             get { return UmbracoContext.Current.Security; }
+        }
+    }
+}
+
+namespace Umbraco.Web.WebApi
+{
+    public class UmbracoAuthorizeAttribute : AuthorizeAttribute
+    {
+        protected override bool IsAuthorized(System.Web.Http.Controllers.HttpActionContext actionContext)
+        {
+            return UmbracoContext.Current.Security.CurrentUser != null;
         }
     }
 }

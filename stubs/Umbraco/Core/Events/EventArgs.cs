@@ -28,3 +28,26 @@ namespace Umbraco.Core.Events
         public IEnumerable<TEntity> DeletedEntities { get; private set; }
     }
 }
+
+namespace Umbraco.Core.Events
+{
+    public class MoveEventInfo<TEntity>
+    {
+        public MoveEventInfo(TEntity entity)
+        {
+            Entity = entity;
+        }
+
+        public TEntity Entity { get; private set; }
+    }
+
+    public class MoveEventArgs<TEntity> : System.EventArgs
+    {
+        public MoveEventArgs(params MoveEventInfo<TEntity>[] moveInfo)
+        {
+            MoveInfoCollection = moveInfo;
+        }
+
+        public IEnumerable<MoveEventInfo<TEntity>> MoveInfoCollection { get; private set; }
+    }
+}

@@ -15,6 +15,9 @@ namespace Umbraco.Core.Services
         IEnumerable<IMedia> GetChildren(int id);
         IMedia CreateMedia(string name, int parentId, string mediaTypeAlias);
         void Save(IMedia media);
+        void Move(IMedia media, int parentId);
+        void MoveToRecycleBin(IMedia media);
+        void Delete(IMedia media);
     }
 
     public class MediaService : IMediaService
@@ -29,6 +32,10 @@ namespace Umbraco.Core.Services
         }
 
         public static event TypedEventHandler<IMediaService, SaveEventArgs<IMedia>> Saved;
+        public static event TypedEventHandler<IMediaService, MoveEventArgs<IMedia>> Moved;
+        public static event TypedEventHandler<IMediaService, MoveEventArgs<IMedia>> Trashed;
+        public static event TypedEventHandler<IMediaService, DeleteEventArgs<IMedia>> Deleting;
+        public static event TypedEventHandler<IMediaService, DeleteEventArgs<IMedia>> Deleted;
 
         public IEnumerable<IMedia> GetRootMedia()
         {
@@ -71,6 +78,44 @@ namespace Umbraco.Core.Services
                 _database.Execute("REPLACE INTO hostProperty (nodeId, alias, value) VALUES (@0, @1, @2)", item.Id, property.Key, property.Value);
             }
             Saved?.Invoke(this, new SaveEventArgs<IMedia>(new[] { media }));
+        }
+
+        /// <summary>Moves the media and its descendants under the parent; their paths follow.</summary>
+        public void Move(IMedia media, int parentId)
+        {
+            MoveNode(media, parentId, false);
+            Moved?.Invoke(this, new MoveEventArgs<IMedia>(new MoveEventInfo<IMedia>(media)));
+        }
+
+        /// <summary>As in Umbraco 7, trashed media moves under the media recycle bin (-21).</summary>
+        public void MoveToRecycleBin(IMedia media)
+        {
+            MoveNode(media, -21, true);
+            Trashed?.Invoke(this, new MoveEventArgs<IMedia>(new MoveEventInfo<IMedia>(media)));
+        }
+
+        /// <summary>Deletes the media and its descendants.</summary>
+        public void Delete(IMedia media)
+        {
+            var args = new DeleteEventArgs<IMedia>(new[] { media });
+            Deleting?.Invoke(this, args);
+            var like = media.Path + ",%";
+            _database.Execute("DELETE FROM hostProperty WHERE nodeId IN (SELECT id FROM umbracoNode WHERE id = @0 OR path LIKE @1)", media.Id, like);
+            _database.Execute("DELETE FROM umbracoNode WHERE id = @0 OR path LIKE @1", media.Id, like);
+            Deleted?.Invoke(this, args);
+        }
+
+        private void MoveNode(IMedia media, int parentId, bool trashed)
+        {
+            var item = (Media)media;
+            var oldPath = item.Path;
+            var parentPath = parentId == -1 ? "-1" : _database.ExecuteScalar<string>("SELECT path FROM umbracoNode WHERE id = @0", parentId);
+            item.Path = parentPath + "," + item.Id;
+            item.ParentId = parentId;
+            item.Trashed = trashed;
+            _database.Execute("UPDATE umbracoNode SET parentID = @0, trashed = @1 WHERE id = @2", parentId, trashed, item.Id);
+            _database.Execute("UPDATE umbracoNode SET path = CONCAT(@0, SUBSTRING(path, @1)), trashed = @2 WHERE id = @3 OR path LIKE @4",
+                item.Path, oldPath.Length + 1, trashed, item.Id, oldPath + ",%");
         }
 
         private IEnumerable<IMedia> Load(string where, params object[] args)
