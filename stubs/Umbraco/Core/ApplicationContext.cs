@@ -104,6 +104,11 @@ CREATE TABLE IF NOT EXISTS umbracoMigration (id INT NOT NULL AUTO_INCREMENT PRIM
             database.Execute(HostSchema);
             ApplicationContext.Current = new ApplicationContext(new DatabaseContext(database), new ServiceContext(database), new ProfilingLogger(new Logger()));
             Web.UmbracoContext.Current = new Web.UmbracoContext(ApplicationContext.Current);
+            if (System.Web.Hosting.HostingEnvironment.IsHosted)
+            {
+                // The back-office API: umbraco/backoffice/{area}/{controller}/{action}, as [PluginController(area)] names it.
+                System.Web.Http.GlobalConfiguration.Configure(config => System.Web.Http.HttpRouteCollectionExtensions.MapHttpRoute(config.Routes, "UmbracoBackOffice", "umbraco/backoffice/{area}/{controller}/{action}"));
+            }
             foreach (var handler in FindTypes<ApplicationEventHandler>(siteFolder))
             {
                 ((ApplicationEventHandler)Activator.CreateInstance(handler)).OnApplicationStarted(application, ApplicationContext.Current);

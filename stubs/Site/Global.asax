@@ -1,0 +1,1 @@
+<%@ Application Inherits="Umbraco.Core.UmbracoApplicationBase" Language="C#" %>
