@@ -3,6 +3,8 @@
 // user (the first back-office user may be created by anyone, as Umbraco's installer does).
 using System.IO;
 using System.Linq;
+using System.Xml;
+using Newtonsoft.Json.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Web.Http;
@@ -31,6 +33,22 @@ namespace Umbraco.Web.WebServices
             }
             Services.UserService.CreateUser(username, password, language);
             return Request.CreateResponse(HttpStatusCode.OK, Services.UserService.GetUser(username));
+        }
+
+        /// <summary>The back office page's data: the dashboard sections, the tabs of one, and the plug-ins' scripts.</summary>
+        [HttpGet]
+        public object GetBackOffice(string section)
+        {
+            var dashboard = new XmlDocument();
+            dashboard.Load(IOHelper.MapPath("~/config/Dashboard.config"));
+            var manifests = Directory.GetFiles(IOHelper.MapPath("~/App_Plugins"), "package.manifest", SearchOption.AllDirectories);
+            return new
+            {
+                Sections = dashboard.SelectNodes("//section/areas/area").Cast<XmlNode>().Select(a => a.InnerText).Distinct(),
+                Tabs = dashboard.SelectNodes("//section[areas/area='" + section.Replace("'", string.Empty) + "']/tab").Cast<XmlElement>()
+                    .Select(t => new { Caption = t.GetAttribute("caption"), View = t.SelectSingleNode("control").InnerText.Trim() }),
+                Scripts = manifests.SelectMany(m => JObject.Parse(File.ReadAllText(m))["javascript"]?.Values<string>() ?? Enumerable.Empty<string>()).Select(v => v.TrimStart('~')),
+            };
         }
 
         [HttpPost]

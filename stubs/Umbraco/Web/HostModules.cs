@@ -23,6 +23,11 @@ namespace Umbraco.Web.Security
                 var header = application.Request.Headers["Authorization"];
                 if (header == null || !header.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase))
                 {
+                    if (application.Request.Path.Equals("/umbraco/index.html", StringComparison.OrdinalIgnoreCase))
+                    {
+                        // The back office page asks for credentials.
+                        Challenge(application);
+                    }
                     return;
                 }
                 var credentials = Encoding.UTF8.GetString(System.Convert.FromBase64String(header.Substring(6))).Split(new[] { ':' }, 2);
@@ -38,13 +43,18 @@ namespace Umbraco.Web.Security
                 }
                 if (authenticationType == null)
                 {
-                    application.Response.StatusCode = 401;
-                    application.Response.AddHeader("WWW-Authenticate", "Basic realm=\"Umbraco\"");
-                    application.CompleteRequest();
+                    Challenge(application);
                     return;
                 }
                 application.Context.User = new GenericPrincipal(new GenericIdentity(credentials[0], authenticationType), new string[0]);
             };
+        }
+
+        private static void Challenge(HttpApplication application)
+        {
+            application.Response.StatusCode = 401;
+            application.Response.AddHeader("WWW-Authenticate", "Basic realm=\"Umbraco\"");
+            application.CompleteRequest();
         }
 
         public void Dispose()
