@@ -97,7 +97,8 @@ namespace MediaProtect.Tests
             database.Insert(new MediaProtectIndexItem { NodeId = 5, UmbracoFolder = "/media/5/", IndexDateTime = DateTime.Now });
             dto.Install();
             Assert.Equal(1, IndexHelper.GetIndexCount());
-            Assert.Equal(DateTime.MinValue, new Func<DateTime>(() => { database.Execute("DELETE FROM MediaProtectIndex"); return IndexHelper.GetLastUpdateDate(); })());
+            database.Execute("DELETE FROM MediaProtectIndex");
+            Assert.Equal(DateTime.MinValue, IndexHelper.GetLastUpdateDate());
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using MediaProtect.Access;
 using MediaProtect.Controllers;
 using MediaProtect.Core.Events;
-using MediaProtect.Core.Events.EventArgs;
 using MediaProtect.Model;
 using Umbraco.Core;
 using Xunit;

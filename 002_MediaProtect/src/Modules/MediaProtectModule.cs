@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using MediaProtect.Configuration;
-using MediaProtect.Core.Helpers;
 using MediaProtect.Helpers;
 using MediaProtect.HttpModules;
 
@@ -61,35 +60,27 @@ namespace MediaProtect.Modules
             {
                 return;
             }
-            try
+            var result = ValidationHelper.Validate(path);
+            foreach (var handler in RequestHandlers)
             {
-                var result = ValidationHelper.Validate(path);
-                foreach (var handler in RequestHandlers)
-                {
-                    if (!result.HasAccess)
-                    {
-                        break;
-                    }
-                    var handlerResult = handler.Requesting(path);
-                    if (!handlerResult.HasAccess)
-                    {
-                        result.HasAccess = false;
-                        result.RedirectPage = handlerResult.RedirectPage;
-                    }
-                }
                 if (!result.HasAccess)
                 {
-                    application.Response.Redirect(result.RedirectPage, false);
-                    application.CompleteRequest();
-                    return;
+                    break;
                 }
-                application.Context.Items[RequestedItemKey] = result;
+                var handlerResult = handler.Requesting(path);
+                if (!handlerResult.HasAccess)
+                {
+                    result.HasAccess = false;
+                    result.RedirectPage = handlerResult.RedirectPage;
+                }
             }
-            catch (Exception ex)
+            if (!result.HasAccess)
             {
-                LogHelper.LogError<MediaProtectModule>("Error validating media request " + path, ex);
-                throw;
+                application.Response.Redirect(result.RedirectPage, false);
+                application.CompleteRequest();
+                return;
             }
+            application.Context.Items[RequestedItemKey] = result;
         }
 
         /// <summary>

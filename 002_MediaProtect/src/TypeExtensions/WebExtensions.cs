@@ -21,10 +21,7 @@ namespace MediaProtect.TypeExtensions
         /// </summary>
         public static void SetProtectedStyle(this TreeNode node)
         {
-            if (!node.CssClasses.Contains("protected"))
-            {
-                node.CssClasses.Add("protected");
-            }
+            node.CssClasses.Add("protected");
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Umbraco 7's member Membership and Role providers, over the host's member tables
-// (through the member service). Only what the plug-in and the sign-in use is supported.
+// (through the member service). Only what the plug-in calls is supported.
 using System;
 using System.Linq;
 using System.Web.Security;
@@ -48,16 +48,12 @@ namespace Umbraco.Web.Security.Providers
             return ToMembershipUser(Members.GetByUsername(username));
         }
 
-        public override bool ValidateUser(string username, string password)
-        {
-            return Members.ValidatePassword(username, password);
-        }
-
         private MembershipUser ToMembershipUser(IMember member)
         {
             return member == null ? null : new MembershipUser(Name, member.Username, member.Id, member.Email, null, null, true, false, DateTime.Now, DateTime.Now, DateTime.Now, DateTime.Now, DateTime.MinValue);
         }
 
+        public override bool ValidateUser(string username, string password) { throw new NotSupportedException(); }
         public override MembershipUser GetUser(object providerUserKey, bool userIsOnline) { throw new NotSupportedException(); }
         public override bool ChangePassword(string username, string oldPassword, string newPassword) { throw new NotSupportedException(); }
         public override bool ChangePasswordQuestionAndAnswer(string username, string password, string newPasswordQuestion, string newPasswordAnswer) { throw new NotSupportedException(); }
@@ -92,32 +88,10 @@ namespace Umbraco.Web.Security.Providers
             return Members.GetAllRoles(username).ToArray();
         }
 
-        public override bool IsUserInRole(string username, string roleName)
-        {
-            return Members.GetAllRoles(username).Contains(roleName);
-        }
-
-        public override bool RoleExists(string roleName)
-        {
-            return Members.GetAllRoles().Contains(roleName);
-        }
-
-        public override void CreateRole(string roleName)
-        {
-            Members.AddRole(roleName);
-        }
-
-        public override void AddUsersToRoles(string[] usernames, string[] roleNames)
-        {
-            foreach (var username in usernames)
-            {
-                foreach (var roleName in roleNames)
-                {
-                    Members.AssignRole(username, roleName);
-                }
-            }
-        }
-
+        public override bool IsUserInRole(string username, string roleName) { throw new NotSupportedException(); }
+        public override bool RoleExists(string roleName) { throw new NotSupportedException(); }
+        public override void CreateRole(string roleName) { throw new NotSupportedException(); }
+        public override void AddUsersToRoles(string[] usernames, string[] roleNames) { throw new NotSupportedException(); }
         public override bool DeleteRole(string roleName, bool throwOnPopulatedRole) { throw new NotSupportedException(); }
         public override string[] FindUsersInRole(string roleName, string usernameToMatch) { throw new NotSupportedException(); }
         public override string[] GetUsersInRole(string roleName) { throw new NotSupportedException(); }

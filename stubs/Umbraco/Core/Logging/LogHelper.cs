@@ -8,7 +8,6 @@ namespace Umbraco.Core.Logging
     public interface ILogger
     {
         void Info(Type reporting, string message);
-        void Error(Type reporting, string message, Exception exception);
     }
 
     public class Logger : ILogger
@@ -16,11 +15,6 @@ namespace Umbraco.Core.Logging
         public void Info(Type reporting, string message)
         {
             LogHelper.Write("INFO", reporting, message, null);
-        }
-
-        public void Error(Type reporting, string message, Exception exception)
-        {
-            LogHelper.Write("ERROR", reporting, message, exception);
         }
     }
 

@@ -50,7 +50,6 @@ namespace Umbraco.Core.Models
     public interface IPublishedContent
     {
         int Id { get; }
-        string Name { get; }
         string Path { get; }
     }
 }

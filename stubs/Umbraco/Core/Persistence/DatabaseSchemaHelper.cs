@@ -51,11 +51,9 @@ namespace Umbraco.Core.Persistence
         private static string SqlType(Type type)
         {
             if (type == typeof(int)) return "INT";
-            if (type == typeof(long)) return "BIGINT";
             if (type == typeof(bool)) return "TINYINT(1)";
             if (type == typeof(Guid)) return "CHAR(36)";
             if (type == typeof(DateTime)) return "DATETIME";
-            if (type == typeof(decimal)) return "DECIMAL(18,4)";
             return "VARCHAR(500)";
         }
     }
