@@ -78,10 +78,19 @@ namespace MediaProtect.Tests
                 Assert.Equal(new[] { "DialogSilver" }, roles.SelectedRoles);
                 Assert.Contains("DialogGold", roles.NotselectedRoles);
 
+                var file = HostFixture.CreateMedia("Dialog file", folder.Id, "/media/9301/d.pdf");
+                var fileModel = new DialogModel { NodeId = file.Id, NodePath = file.Path, DialogState = DialogState.RoleProtection, LoginNodeId = login.Id, NoRightsNodeId = noAccess.Id };
+                fileModel.RoleInfo.SelectedRoles.Add("DialogGold");
+                controller.Save(fileModel);
+                controller.RemoveProtection(fileModel);
+                Assert.Equal(file.Id, Helpers.Convert.FilenameToNodeId("/media/9301/d.pdf"));
+                HostFixture.SignIn(null);
+                Assert.False(Helpers.ValidationHelper.Validate("/media/9301/d.pdf").HasAccess);
+
                 status = controller.RemoveProtection(new DialogModel { NodeId = folder.Id, NodePath = folder.Path });
                 Assert.Equal("Remove success", status.Header);
                 Assert.False(MediaAccess.IsProtected(folder.Id));
-                Assert.Equal(new[] { "protected " + folder.Id + " " + folder.Path, "protected " + folder.Id + " " + folder.Path, "protected " + folder.Id + " " + folder.Path, "removed " + folder.Id + " " + folder.Path }, events);
+                Assert.Equal(new[] { "protected " + folder.Id + " " + folder.Path, "protected " + folder.Id + " " + folder.Path, "protected " + folder.Id + " " + folder.Path, "protected " + file.Id + " " + file.Path, "removed " + file.Id + " " + file.Path, "removed " + folder.Id + " " + folder.Path }, events);
             }
             finally
             {

@@ -110,9 +110,9 @@ namespace MediaProtect.Controllers
         [System.Web.Http.HttpPost]
         public StatusMessage RemoveProtection(DialogModel model)
         {
-            // Protection is removed before the index entry, and the event fires last.
+            // Protection is removed before the index entry is updated, and the event fires last.
             MediaAccess.RemoveProtection(model.NodeId);
-            IndexHelper.RemoveNode(model.NodeId);
+            IndexHelper.IndexNode(model.NodeId);
             new MediaAccessEvents().RaiseMediaItemRemovedProtection(model.NodeId, model.NodePath);
 
             return new StatusMessage
