@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using MediaProtect.Core.Helpers;
 using Logging = MediaProtect.DAL.Logging;
 using MediaProtect.Library;
@@ -79,6 +80,20 @@ namespace MediaProtect.Tests
             Assert.True(result.HasAccess);
             Assert.True(result.IsProtected);
             Assert.True(result.IsUmbracoMedia);
+
+            // With no subscriber, the file is still judged by the media folder and its rules.
+            var handlers = typeof(Request).GetField("RequestingHandler", BindingFlags.NonPublic | BindingFlags.Static);
+            var subscribers = handlers.GetValue(null);
+            handlers.SetValue(null, null);
+            try
+            {
+                result = request.Requesting("/media/9101/p.jpg");
+                Assert.Equal(new[] { true, true, true }, new[] { result.HasAccess, result.IsProtected, result.IsUmbracoMedia });
+            }
+            finally
+            {
+                handlers.SetValue(null, subscribers);
+            }
         }
 
         [Fact]
@@ -104,6 +119,8 @@ namespace MediaProtect.Tests
             Assert.Equal(string.Empty, Library.Library.GetCurrentUserName());
             Assert.False(Library.Library.HasAccess(file.Id, file.Path));
             Assert.False(ContextHelper.UmbracoHelper.MediaHasAccess(file.Id));
+            Assert.False(ContextHelper.UmbracoHelper.MediaHasAccess(987654));
+            Assert.False(ContextHelper.UmbracoHelper.MediaIsProtected(987654));
 
             Protection.RemoveMembershipRoleFromMedia(folderId, "LibGold");
             Protection.RemoveMembershipUserFromMedia(folderId, "library-bob");

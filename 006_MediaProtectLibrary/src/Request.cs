@@ -91,10 +91,9 @@ namespace MediaProtect.Library
         /// </summary>
         public ValidationResult Requesting(string path)
         {
-            var result = new ValidationResult();
+            // Without subscribers nobody refuses the file, so access stays granted.
+            var result = new ValidationResult { HasAccess = true };
 
-            // Without subscribers the default result is returned; its fields keep their default
-            // values.
             if (RequestingHandler != null)
             {
                 var e = new FileRequestingEventArgs(path);
@@ -103,12 +102,12 @@ namespace MediaProtect.Library
                 RequestingHandler(System.Web.HttpContext.Current, e);
                 result.HasAccess = !e.Cancel;
                 result.RedirectPage = e.RedirectPage;
-                // Protection is only checked for files inside the configured media folder; other
-                // paths are never reported as protected.
-                result.IsUmbracoMedia = MediaProtect.Helpers.UrlHelper.IsMediaPath(path, MediaProtect.Configuration.Config.MediaFolder);
-                result.IsProtected = result.IsUmbracoMedia && MediaAccess.IsProtected(path);
-
             }
+
+            // Protection is only checked for files inside the configured media folder; other
+            // paths are never reported as protected.
+            result.IsUmbracoMedia = MediaProtect.Helpers.UrlHelper.IsMediaPath(path, MediaProtect.Configuration.Config.MediaFolder);
+            result.IsProtected = result.IsUmbracoMedia && MediaAccess.IsProtected(path);
 
             return result;
         }

@@ -15,9 +15,10 @@ namespace MediaProtect.Library.TypeExtensions
         /// <returns>true oder false</returns>
         public static bool MediaHasAccess(this UmbracoHelper umbracoHelper, int nodeId)
         {
-            // TypedMedia is used to obtain the node path that Library.HasAccess takes.
+            // TypedMedia is used to obtain the node path that Library.HasAccess takes; media that
+            // is deleted or not published gives null and no access.
             var media = umbracoHelper.TypedMedia(nodeId);
-            return Library.HasAccess(media.Id, media.Path);
+            return media != null && Library.HasAccess(media.Id, media.Path);
         }
 
         /// <summary>
@@ -29,9 +30,9 @@ namespace MediaProtect.Library.TypeExtensions
         public static bool MediaIsProtected(this UmbracoHelper umbracoHelper, int nodeId)
         {
             // Both id and path come from the published media, so the protection check covers its
-            // ancestors' rules.
+            // ancestors' rules; media that is deleted or not published is not protected.
             var media = umbracoHelper.TypedMedia(nodeId);
-            return Library.IsProtected(media.Id, media.Path);
+            return media != null && Library.IsProtected(media.Id, media.Path);
         }
     }
 
