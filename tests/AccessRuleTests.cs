@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using MediaProtect.Access;
 using MediaProtect.Core;
 using MediaProtect.Core.Providers.Authentication;
@@ -5,6 +6,7 @@ using MediaProtect.DAL.Helpers;
 using MediaProtect.Helpers;
 using MediaProtect.Repository.Authentication;
 using Umbraco.Core;
+using Umbraco.Core.Models;
 using Xunit;
 
 namespace MediaProtect.Tests
@@ -57,6 +59,22 @@ namespace MediaProtect.Tests
             Assert.False(MediaAccess.HasAccess(other.Id, anna));
             Assert.False(MediaAccess.HasAccess(other.Id, (IUser)null));
             Assert.True(MediaAccess.HasAccess(HostFixture.CreateMedia("Rules open").Id, (IUser)null));
+            Assert.True(MediaAccess.HasAccess(987654, (IUser)null));
+
+            // An inherited rule is cached once for the file, not again at each check.
+            var cached = CachingHelper.GetFromCache<List<AccessData>>("AccessData");
+            MediaAccess.HasAccess(file.Id, anna);
+            var count = cached.Count;
+            MediaAccess.HasAccess(file.Id, anna);
+            Assert.Equal(count, cached.Count);
+
+            // Above the media root the given member is checked, not the one signed in.
+            var page = HostFixture.CreatePage("Rules page");
+            ApplicationContext.Current.Services.PublicAccessService.Save(new PublicAccessEntry { ProtectedNodeId = page.Id, LoginNodeId = loginTop.Id, NoAccessNodeId = noAccessTop.Id, Rules = new[] { new PublicAccessRule { RuleType = "RoleName", RuleValue = "RulesGold" } } });
+            Assert.True(MediaAccess.HasAccess(page.Id, (object)"rules-gold"));
+            HostFixture.SignIn("rules-gold");
+            Assert.False(MediaAccess.HasAccess(page.Id, anna));
+            HostFixture.SignIn(null);
         }
 
         [Fact]

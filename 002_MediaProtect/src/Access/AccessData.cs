@@ -30,7 +30,7 @@ namespace MediaProtect.Access
         /// <summary>
         /// Gets the node id
         /// </summary>
-        public int NodeId { get; private set; }
+        public int NodeId { get; internal set; }
 
         public bool IsProtected()
         {

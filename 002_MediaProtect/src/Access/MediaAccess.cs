@@ -23,8 +23,8 @@ namespace MediaProtect.Access
     public class MediaAccess
     {
         /// <summary>
-        /// Guards writes to the shared AccessData cache list and serialises all configuration
-        /// updates.
+        /// Guards reads and writes of the shared AccessData cache list and serialises all
+        /// configuration updates.
         /// </summary>
         private static readonly object ItemLock = new object();
         #region AccessCheck
@@ -61,12 +61,16 @@ namespace MediaProtect.Access
             else
             {
                 MediaNode media = MediaNodeHelper.GetNode(nodeId);
-                // Media above the root ignores this plugin's rules and uses the content system's
-                // public access check for the path.
+                // A node that no longer exists has no rule, as IsProtected answers for it.
+                if (media == null)
+                    return true;
+                // Media above the root ignores this plugin's rules and checks the given member
+                // against the content system's public access rules for the path.
                 if (media.GetLocation() == MediaNodeLocation.AboveRoot)
                 {
                     accessAllowed = !ContextHelper.UmbracoHelper.IsProtected(media.GetPath()) ||
-                                    (member != null && ContextHelper.UmbracoHelper.MemberHasAccess(media.GetPath()));
+                                    (member != null && ContextHelper.Services.PublicAccessService.GetEntryForContent(media.GetPath()).Rules
+                                        .Any(r => r.RuleType == "MemberUsername" ? r.RuleValue == member.UserName : member.Roles.Contains(r.RuleValue)));
                     return accessAllowed;
                 }
                 // Resolves the nearest configured ancestor rule. Access is granted by a matching
@@ -182,7 +186,9 @@ namespace MediaProtect.Access
         /// </summary>
         private static AccessData GetAccessData(int nodeId)
         {
-            AccessData accessData = AccessDataCollection.Find(n => n.NodeId == nodeId);
+            AccessData accessData;
+            lock (ItemLock)
+                accessData = AccessDataCollection.Find(n => n.NodeId == nodeId);
             if (accessData != null)
                 return accessData;
 
@@ -197,7 +203,9 @@ namespace MediaProtect.Access
         /// </summary>
         private static AccessData GetAccessData(int nodeId, string path)
         {
-            AccessData accessData = AccessDataCollection.Find(n => n.NodeId == nodeId);
+            AccessData accessData;
+            lock (ItemLock)
+                accessData = AccessDataCollection.Find(n => n.NodeId == nodeId);
             if (accessData != null)
                 return accessData;
 
@@ -205,6 +213,8 @@ namespace MediaProtect.Access
             // stored, so later lookups for the node also skip the path walk.
             accessData = GetAccessDataInternalPartialStrict(path) //Let's check if we have a partial match hard set by the admin
                           ?? new AccessData(nodeId, false, string.Empty, string.Empty);
+            // An inherited rule is cached under the requested node, so the next lookup finds it.
+            accessData.NodeId = nodeId;
             //Save the result
             lock (ItemLock)
                 AccessDataCollection.Add(accessData);
@@ -357,6 +367,7 @@ namespace MediaProtect.Access
                 catch (Exception exception)
                 {
                     LogHelper.LogError<MediaAccess>("ProtectMedia failed", exception);
+                    CachingHelper.ClearCache(true);
                     // The underlying exception is logged but replaced with a localised message for
                     // callers.
                     throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaProtectingError"));
@@ -400,6 +411,7 @@ namespace MediaProtect.Access
                 catch (Exception exception)
                 {
                     LogHelper.LogError<MediaAccess>("AddMembershipRoleToMedia failed", exception);
+                    CachingHelper.ClearCache(true);
                     throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaAddRoleProtectionError"));
                 }
             }
@@ -419,6 +431,7 @@ namespace MediaProtect.Access
                 catch (Exception exception)
                 {
                     LogHelper.LogError<MediaAccess>("RemoveMembershipRoleFromMedia failed", exception);
+                    CachingHelper.ClearCache(true);
                     throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaRemoveMemberGroupProtectionError"));
                 }
             }
@@ -440,6 +453,7 @@ namespace MediaProtect.Access
                 catch (Exception exception)
                 {
                     LogHelper.LogError<MediaAccess>("RemoveMembershipUserFromMedia failed", exception);
+                    CachingHelper.ClearCache(true);
                     throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaRemoveMemberProtectionError"));
                 }
             }
@@ -464,6 +478,7 @@ namespace MediaProtect.Access
                 catch (Exception exception)
                 {
                     LogHelper.LogError<MediaAccess>("AddMembershipUserToMedia failed", exception);
+                    CachingHelper.ClearCache(true);
                     throw new UpdateExeption(ResourceHelper.Current.GetStringResource("MediaAddMemberProtectionError"));
                 }
             }
@@ -576,7 +591,8 @@ namespace MediaProtect.Access
 
         /// <summary>
         /// The stored rules are cached under "AccessConfigs". The same cached instance is returned,
-        /// so the update methods mutate it in place before storing.
+        /// so the update methods mutate it in place before storing, and drop this server's cache
+        /// when storing fails.
         /// </summary>
         private static IEnumerable<AccessConfiguration> GetAccessConfigsList()
         {
@@ -591,8 +607,8 @@ namespace MediaProtect.Access
         }
 
         /// <summary>
-        /// Returns the cached list, creating an empty list and caching it when none exists. List
-        /// reads are not locked, so only the Add calls are serialised.
+        /// Returns the cached list, creating an empty list and caching it when none exists. Callers
+        /// read and add under ItemLock.
         /// </summary>
         private static List<AccessData> AccessDataCollection
         {

@@ -36,9 +36,8 @@ namespace MediaProtect.Install.InstallerActions
                 // untouched.
                 if (node != null)
                 {
-                    // Starts as the configured value, so a true value writes the file even when
-                    // the attribute already matches.
-                    bool saveChanges = value;
+                    // The file is only written when the attribute is added or changed.
+                    bool saveChanges = false;
 
                     // A missing attribute is added with the configured value.
                     if (node.Attributes["runAllManagedModulesForAllRequests"] == null)
