@@ -17,6 +17,7 @@ namespace MediaProtect.Tests
             Assert.Equal("Speichern", Text("de-DE", "DialogSave"));
             Assert.Equal("Save", Text("en-US", "DialogSave"));
             Assert.Equal("Save", Text("fr", "DialogSave"));
+            Assert.Equal("Save", Text("xx-unknown", "DialogSave"));
             Assert.Equal(60, ResourceHelper.Current.GetAll("en").Items.Count);
             Assert.Equal("nl", ResourceHelper.Current.GetAll("nl").Locale);
         }
@@ -31,6 +32,8 @@ namespace MediaProtect.Tests
                 Assert.Equal("Opslaan", ResourceHelper.Current.GetStringResource("DialogSave"));
                 Assert.Equal("Save success", ResourceHelper.Current.GetStringResource("DialogSavedHeader"));
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo("nl-BE");
+                Assert.Equal("Opslaan", ResourceHelper.Current.GetStringResource("DialogSave"));
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("fr-FR");
                 Assert.Equal("Save", ResourceHelper.Current.GetStringResource("DialogSave"));
             }
             finally

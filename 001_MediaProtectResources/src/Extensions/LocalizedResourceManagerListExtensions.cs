@@ -14,9 +14,9 @@ namespace MediaProtect.Resources.Extensions
         /// <returns>A localized resource string if present, or an invariant string otherwise.</returns>
         public static string GetString(this List<LocalizedResourceManager> resourceManagerList, string key)
         {
-            // The culture name is compared exactly, so "nl-NL" finds the Dutch manager but "nl" or
-            // "nl-BE" fall through to English.
-            var locale = Thread.CurrentThread.CurrentUICulture.Name;
+            // The language is compared, so "nl", "nl-NL" and "nl-BE" all find the Dutch manager;
+            // other languages fall through to English.
+            var locale = Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName;
             var localizedTranslation = GetLocalizedString(resourceManagerList, key, locale);
 
             // A blank or whitespace-only translation counts as missing, so English is used instead
@@ -38,9 +38,10 @@ namespace MediaProtect.Resources.Extensions
         /// <returns>A localized resource string if present, otherwise an empty string.</returns>
         private static string GetLocalizedString(this IEnumerable<LocalizedResourceManager> resourceManagerList, string key, string locale)
         {
-            // Locale.Equals is called on every entry, so an entry with a null Locale would throw;
-            // the order of the list decides which entry wins when locales repeat.
-            var resourceManager = resourceManagerList.FirstOrDefault(m => m.Locale.Equals(locale));
+            // Each entry's language, the part of its Locale before "-", is compared, so an entry
+            // with a null Locale would throw; the order of the list decides which entry wins when
+            // languages repeat.
+            var resourceManager = resourceManagerList.FirstOrDefault(m => m.Locale.Split('-')[0].Equals(locale));
 
             // GetString uses the thread's UI culture, not the matched locale, to pick satellite
             // resources; the per-language manager selects the text instead.

@@ -40,8 +40,7 @@ namespace MediaProtect.Resources.Helpers
                     {
                         new LocalizedResourceManager
                         {
-                            // These locale names must match CurrentUICulture.Name exactly for
-                            // GetString to pick them.
+                            // GetString picks these by the language of CurrentUICulture.
                             Locale = "nl-NL",
                             ResourceManager = new ResourceManager(typeof (NLResources))
                         },
@@ -71,9 +70,9 @@ namespace MediaProtect.Resources.Helpers
             var localeResourceManager = GetTranslationsFor(locale);
             var localeResourceModel = new ResourceModel(locale);
 
-            // The resource set is read for new CultureInfo(locale), which throws for an unknown
-            // culture name, and tryParents lets a missing culture fall back to neutral resources.
-            foreach (System.Collections.DictionaryEntry resourceItem in localeResourceManager.ResourceManager.GetResourceSet(new CultureInfo(locale), true, true))
+            // Each manager holds one language as its neutral resources, so they are read for the
+            // invariant culture; an unknown locale name thus gets the English texts selected above.
+            foreach (System.Collections.DictionaryEntry resourceItem in localeResourceManager.ResourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, true))
             {
                 // Value.ToString throws on a null value, so every entry must hold a value.
                 localeResourceModel.Items.Add(new ResourceItem(resourceItem.Key.ToString(), resourceItem.Value.ToString()));
