@@ -7,6 +7,7 @@ using MediaProtect.DAL;
 using MediaProtect.DAL.Helpers;
 using MediaProtect.DAL.Model;
 using MediaProtect.DAL.Repository;
+using MediaProtect.DAL.TypeExtensions;
 using Umbraco.Core;
 using Xunit;
 
@@ -83,6 +84,10 @@ namespace MediaProtect.Tests
             Assert.Equal(0, IndexHelper.GetNodeIdByMediaFolder("/media/3001/"));
             IndexHelper.IndexMediaAndChildren(folder.Id);
             Assert.Equal(file.Id, IndexHelper.GetNodeIdByMediaFolder("/media/3001/"));
+
+            var empty = ApplicationContext.Current.Services.MediaService.CreateMedia("No file yet", folder.Id, "File");
+            empty.SetValue("umbracoFile", null);
+            Assert.Null(empty.ToMediaProtectIndexItem().UmbracoFolder);
         }
 
         [Fact]

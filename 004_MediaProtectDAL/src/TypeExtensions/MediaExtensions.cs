@@ -46,10 +46,11 @@ namespace MediaProtect.DAL.TypeExtensions
         /// </returns>
         internal static bool IsProtected(this IMedia media)
         {
-            // The && skips reading the value when the property is absent. Only the opening
-            // characters are checked, and the value is not validated as JSON.
+            // The && skips reading the value when the property is absent, and a property with no
+            // file yet reads as empty. Only the opening characters are checked, and the value is
+            // not validated as JSON.
             return media.HasProperty("umbracoFile")
-                   && media.GetValue<string>("umbracoFile").StartsWith("{\"src\":"); //// and check JSON format
+                   && (media.GetValue<string>("umbracoFile") ?? string.Empty).StartsWith("{\"src\":"); //// and check JSON format
         }
 
         /// <summary>
@@ -71,6 +72,11 @@ namespace MediaProtect.DAL.TypeExtensions
             }
 
             var umbracoFile = media.GetValue<string>("umbracoFile");
+            if (string.IsNullOrEmpty(umbracoFile))
+            {
+                // No file is uploaded yet, so there is no folder either.
+                return null;
+            }
 
             if (media.IsProtected())
             {
