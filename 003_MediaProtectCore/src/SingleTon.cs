@@ -14,6 +14,11 @@ namespace MediaProtect.Core
         private static T _instance;
 
         /// <summary>
+        /// Guards the creation of the instance
+        /// </summary>
+        private static readonly object Locker = new object();
+
+        /// <summary>
         /// Get the instance
         /// </summary>
         /// <value>
@@ -23,11 +28,18 @@ namespace MediaProtect.Core
         {
             get
             {
-                // The instance is created on first read, without any lock. Activator builds it
+                // The instance is created on first read; the null test is repeated inside the lock,
+                // so threads that arrive together still get one instance. Activator builds it
                 // through the parameterless constructor that the new() constraint requires.
                 if (_instance == null)
                 {
-                    _instance = Activator.CreateInstance<T>();
+                    lock (Locker)
+                    {
+                        if (_instance == null)
+                        {
+                            _instance = Activator.CreateInstance<T>();
+                        }
+                    }
                 }
                 return _instance;
             }
