@@ -14,13 +14,13 @@ dotnet build MediaProtect.slnx
 # The template only on the first layout: the plug-in's installer changes web.config once.
 [ -f "$SITE/web.config" ] || { mkdir -p "$SITE"; cp -r stubs/Site/. "$SITE/"; }
 mkdir -p "$SITE/bin" "$SITE/media" "$SITE/App_Plugins/mediaprotect/config" "$SITE/umbraco/lib/angular"
-cp -r stubs/Site/umbraco/. 002_MediaProtect/umbraco/. "$SITE/umbraco/"
+cp -r stubs/Site/umbraco/. MediaProtect/umbraco/. "$SITE/umbraco/"
 cp node_modules/angular/angular.min.js "$SITE/umbraco/lib/angular/"
-for project in 005_MediaprotectEvents 006_MediaProtectLibrary stubs/WebHost; do
+for project in Mediaprotect.Events MediaProtect.Library stubs/WebHost; do
   cp "$project"/bin/Debug/net48/*.dll "$project"/bin/Debug/net48/*.exe "$SITE/bin/" 2>/dev/null || true
 done
 # The plug-in's files; its settings file only when the site has none yet.
-cp 002_MediaProtect/App_Plugins/mediaprotect/package.manifest "$SITE/App_Plugins/mediaprotect/"
-cp -rn 002_MediaProtect/App_Plugins/mediaprotect/config/. "$SITE/App_Plugins/mediaprotect/config/"
+cp MediaProtect/App_Plugins/mediaprotect/package.manifest "$SITE/App_Plugins/mediaprotect/"
+cp -rn MediaProtect/App_Plugins/mediaprotect/config/. "$SITE/App_Plugins/mediaprotect/config/"
 echo "MediaProtect site: http://127.0.0.1:$PORT/"
 exec mono stubs/WebHost/bin/Debug/net48/WebHost.exe "$SITE" "$PORT"
