@@ -7,10 +7,10 @@ namespace MediaProtect.Library
     {
         protected override void ApplicationStarted(Umbraco.Core.UmbracoApplicationBase umbracoApplication, ApplicationContext applicationContext)
         {
-            Request.FileRequesting += FileRequested;
+            Request.FileRequesting += FileRequesting;
         }
 
-        private void FileRequested(object sender, FileRequestingEventArgs fileRequestingEventArgs)
+        private void FileRequesting(object sender, FileRequestingEventArgs fileRequestingEventArgs)
         {
             var httpContext = sender as System.Web.HttpContext;
 

@@ -44,7 +44,7 @@ namespace MediaProtect.DAL.TypeExtensions
         /// <returns>
         /// The <see cref="bool"/>.
         /// </returns>
-        internal static bool IsProtected(this IMedia media)
+        internal static bool IsCropped(this IMedia media)
         {
             // The && skips reading the value when the property is absent, and a property with no
             // file yet reads as empty. Only the opening characters are checked, and the value is
@@ -78,7 +78,7 @@ namespace MediaProtect.DAL.TypeExtensions
                 return null;
             }
 
-            if (media.IsProtected())
+            if (media.IsCropped())
             {
                 // Cropped file settings are stored as JSON with the file path under "src", so the
                 // path is taken from there.

@@ -394,32 +394,32 @@ namespace MediaProtect.Configuration
         {
             get
             {
-                var returnEnabled = CachingHelper.GetFromCache<string>(XmlVariousSettings + XmlDisableMediaprotectReturnUrl).ToBoolean();
-                if (!returnEnabled.HasValue)
+                var disabled = CachingHelper.GetFromCache<string>(XmlVariousSettings + XmlDisableMediaprotectReturnUrl).ToBoolean();
+                if (!disabled.HasValue)
                 {
                     var config = GetConfigDocument();
                     if (config != null)
                     {
-                        var enabled = config.SelectSingleNode(XmlVariousSettings + XmlDisableMediaprotectReturnUrl);
-                        if (enabled != null)
+                        var setting = config.SelectSingleNode(XmlVariousSettings + XmlDisableMediaprotectReturnUrl);
+                        if (setting != null)
                         {
-                            returnEnabled = enabled.InnerText.Equals("True", StringComparison.CurrentCultureIgnoreCase);
+                            disabled = setting.InnerText.Equals("True", StringComparison.CurrentCultureIgnoreCase);
                         }
                         else
                         {
-                            returnEnabled = false;
+                            disabled = false;
                         }
-                        CachingHelper.AddToCache(returnEnabled, XmlVariousSettings + XmlDisableMediaprotectReturnUrl, ConfigFile);
+                        CachingHelper.AddToCache(disabled, XmlVariousSettings + XmlDisableMediaprotectReturnUrl, ConfigFile);
 
                     }
                     else
                     {
-                        returnEnabled = false;
-                        CachingHelper.AddToCache(returnEnabled, XmlVariousSettings + XmlDisableMediaprotectReturnUrl);
+                        disabled = false;
+                        CachingHelper.AddToCache(disabled, XmlVariousSettings + XmlDisableMediaprotectReturnUrl);
                     }
                 }
 
-                return returnEnabled ?? false;
+                return disabled ?? false;
             }
         }
 
@@ -427,32 +427,32 @@ namespace MediaProtect.Configuration
         {
             get
             {
-                var returnEnabled = CachingHelper.GetFromCache<string>(XmlVariousSettings + XmlDisableMediaprotectDialog).ToBoolean();
-                if (!returnEnabled.HasValue)
+                var disabled = CachingHelper.GetFromCache<string>(XmlVariousSettings + XmlDisableMediaprotectDialog).ToBoolean();
+                if (!disabled.HasValue)
                 {
                     var config = GetConfigDocument();
                     if (config != null)
                     {
-                        var enabled = config.SelectSingleNode(XmlVariousSettings + XmlDisableMediaprotectDialog);
-                        if (enabled != null)
+                        var setting = config.SelectSingleNode(XmlVariousSettings + XmlDisableMediaprotectDialog);
+                        if (setting != null)
                         {
-                            returnEnabled = enabled.InnerText.Equals("True", StringComparison.CurrentCultureIgnoreCase);
+                            disabled = setting.InnerText.Equals("True", StringComparison.CurrentCultureIgnoreCase);
                         }
                         else
                         {
-                            returnEnabled = false;
+                            disabled = false;
                         }
-                        CachingHelper.AddToCache(returnEnabled, XmlVariousSettings + XmlDisableMediaprotectDialog, ConfigFile);
+                        CachingHelper.AddToCache(disabled, XmlVariousSettings + XmlDisableMediaprotectDialog, ConfigFile);
 
                     }
                     else
                     {
-                        returnEnabled = false;
-                        CachingHelper.AddToCache(returnEnabled, XmlVariousSettings + XmlDisableMediaprotectDialog);
+                        disabled = false;
+                        CachingHelper.AddToCache(disabled, XmlVariousSettings + XmlDisableMediaprotectDialog);
                     }
                 }
 
-                return returnEnabled ?? false;
+                return disabled ?? false;
             }
         }
 
@@ -460,33 +460,33 @@ namespace MediaProtect.Configuration
         {
             get
             {
-                var returnEnabled = CachingHelper.GetFromCache<string>(XmlVariousSettings + XmlDisableReturnUrl).ToBoolean();
-                if (!returnEnabled.HasValue)
+                var disabled = CachingHelper.GetFromCache<string>(XmlVariousSettings + XmlDisableReturnUrl).ToBoolean();
+                if (!disabled.HasValue)
                 {
                     var config = GetConfigDocument();
                     if (config != null)
                     {
-                        var enabled = config.SelectSingleNode(XmlVariousSettings + XmlDisableReturnUrl);
-                        if (enabled != null)
+                        var setting = config.SelectSingleNode(XmlVariousSettings + XmlDisableReturnUrl);
+                        if (setting != null)
                         {
-                            returnEnabled = enabled.InnerText.Equals("True", StringComparison.CurrentCultureIgnoreCase);
+                            disabled = setting.InnerText.Equals("True", StringComparison.CurrentCultureIgnoreCase);
                         }
                         else
                         {
-                            returnEnabled = false;
+                            disabled = false;
                         }
-                        CachingHelper.AddToCache(returnEnabled, XmlVariousSettings + XmlDisableReturnUrl, ConfigFile);
+                        CachingHelper.AddToCache(disabled, XmlVariousSettings + XmlDisableReturnUrl, ConfigFile);
 
                     }
                     else
                     {
                         LogHelper.LogInfo<Config>("MediaProtect config file not found");
-                        returnEnabled = false;
-                        CachingHelper.AddToCache(returnEnabled, XmlVariousSettings + XmlDisableReturnUrl);
+                        disabled = false;
+                        CachingHelper.AddToCache(disabled, XmlVariousSettings + XmlDisableReturnUrl);
                     }
                 }
 
-                return returnEnabled ?? false;
+                return disabled ?? false;
             }
         }
 

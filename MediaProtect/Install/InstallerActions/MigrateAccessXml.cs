@@ -28,7 +28,7 @@ namespace MediaProtect.Install.InstallerActions
                 {
                     foreach (System.Xml.XmlNode n in xmlDoc.SelectNodes("/MediaAccess/ProtectedMedia"))
                     {
-                        var pa = new AccessConfiguration()
+                        var accessConfiguration = new AccessConfiguration()
                         {
                             NodeId = n.GetAttributeValueAsInt("nodeId"),
                             LoginNodeId = n.GetAttributeValueAsInt("loginPageId"),
@@ -39,7 +39,7 @@ namespace MediaProtect.Install.InstallerActions
                         };
                         // Each entry is stored as soon as it is read, so entries before a failing
                         // one stay stored.
-                        SingleTon<MediaAccessHelper>.Instance.StoreAccessConfiguration(pa);
+                        SingleTon<MediaAccessHelper>.Instance.StoreAccessConfiguration(accessConfiguration);
                     }
                 }
             }

@@ -72,8 +72,8 @@ namespace MediaProtect.Install.Migrations
             var access = new CreateDTO<MediaProtectAccessDTO>();
             access.UnInstall();
 
-            var installerBroken = new InstallHttpModule { Name = "MediaProtect Http Module", TypeName = "MediaProtect.Modules.MediaProtectModule" };
-            installerBroken.UnInstall();
+            var installer = new InstallHttpModule { Name = "MediaProtect Http Module", TypeName = "MediaProtect.Modules.MediaProtectModule" };
+            installer.UnInstall();
 
             //Dashboards
             var dashboard = new InstallDashboardAction { Area = "MediaProtect", SectionAlias = "settings", TabCaption = "Media Protect", TabControl = "/umbraco/plugins/MediaProtect/dashboard/logdashboard.html" };

@@ -16,20 +16,20 @@ namespace MediaProtect.Providers.AuthenticationProvider
         public IUser GetUser()
         {
             // With no logged-in member this returns null, so IsLoggedIn is false.
-            var defultTiUser = Membership.GetUser();
-            if (defultTiUser == null)
+            var membershipUser = Membership.GetUser();
+            if (membershipUser == null)
             {
                 return null;
             }
-            return new UmbracoMember(defultTiUser);
+            return new UmbracoMember(membershipUser);
         }
 
         public IUser GetUser(string userName)
         {
-            var dUser = Membership.GetUser(userName);
-            if (dUser != null)
+            var membershipUser = Membership.GetUser(userName);
+            if (membershipUser != null)
             {
-                return new UmbracoMember(dUser);
+                return new UmbracoMember(membershipUser);
             }
             return null;
         }

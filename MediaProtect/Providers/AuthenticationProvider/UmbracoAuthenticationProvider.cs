@@ -23,13 +23,13 @@ namespace MediaProtect.Providers.AuthenticationProvider
         /// </summary>
         public IUser GetUser(string userName)
         {
-            var dUser = ContextHelper.Services.MemberService.GetByUsername(userName);
-            if (dUser == null)
+            var member = ContextHelper.Services.MemberService.GetByUsername(userName);
+            if (member == null)
             {
                 return null;
             }
             var roles = ContextHelper.Services.MemberService.GetAllRoles(userName);
-            return new UmbracoMember(dUser, roles);
+            return new UmbracoMember(member, roles);
         }
 
         /// <summary>
