@@ -1,6 +1,5 @@
 using Umbraco.Core;
 using Umbraco.Web.Trees;
-using Umbraco.Core.Events;
 using MediaProtect.Configuration;
 using Mediaprotect.Events.Menu;
 using Umbraco.Web.Models.Trees;
@@ -24,8 +23,7 @@ namespace Mediaprotect.Events
 
         protected override void ApplicationStarted(UmbracoApplicationBase umbracoApplication, ApplicationContext applicationContext)
         {
-            TreeControllerBase.MenuRendering += new TypedEventHandler<TreeControllerBase,
-            MenuRenderingEventArgs>(TreeControllerBase_MenuRendering);
+            TreeControllerBase.MenuRendering += TreeControllerBase_MenuRendering;
         }
 
         /// <summary>

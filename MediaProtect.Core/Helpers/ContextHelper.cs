@@ -36,15 +36,13 @@ namespace MediaProtect.Core.Helpers
             // This path is for code running outside normal request routing. It still needs
             // HttpContext.Current, so it can only work while a web request is active.
             var httpContext = new HttpContextWrapper(HttpContext.Current);
-            var umbracoContext = UmbracoContext.EnsureContext(
+            return UmbracoContext.EnsureContext(
                httpContext,
                ApplicationContext.Current,
                new WebSecurity(httpContext, ApplicationContext.Current),
                Umbraco.Core.Configuration.UmbracoConfig.For.UmbracoSettings(),
                UrlProviderResolver.Current.Providers,
                false);
-
-            return umbracoContext;
         }
 
         /// <summary>

@@ -157,8 +157,7 @@ namespace MediaProtect.Access
 
         public static bool IsProtected(string fileName)
         {
-            int nodeId = Convert.FilenameToNodeId(fileName);
-            return IsProtected(nodeId);
+            return IsProtected(Convert.FilenameToNodeId(fileName));
         }
 
         /// <summary>
@@ -193,8 +192,7 @@ namespace MediaProtect.Access
                 return accessData;
 
             MediaNode media = MediaNodeHelper.GetNode(nodeId);
-            accessData = GetAccessData(nodeId, media.GetPath());
-            return accessData;
+            return GetAccessData(nodeId, media.GetPath());
         }
 
         /// <summary>
@@ -246,7 +244,7 @@ namespace MediaProtect.Access
         /// </summary>
         private static AccessData GetAccessDataForNode(int nodeId)
         {
-            var config = (from c in GetAccessConfigsList() where c.NodeId == nodeId select c).FirstOrDefault(); ;
+            var config = (from c in GetAccessConfigsList() where c.NodeId == nodeId select c).FirstOrDefault();
 
             if (config == null)
                 return null;
@@ -265,7 +263,7 @@ namespace MediaProtect.Access
 
         internal static string GetUrlForLegacyMediaProtectInternal(int nodeId)
         {
-            return RelativiseUrl((ContextHelper.UmbracoHelper.NiceUrl(GetLegacyMediaProtectNodeIdInternal(nodeId))));
+            return RelativiseUrl(ContextHelper.UmbracoHelper.NiceUrl(GetLegacyMediaProtectNodeIdInternal(nodeId)));
         }
 
         /// <summary>
@@ -297,8 +295,7 @@ namespace MediaProtect.Access
         {
             if (absUri.StartsWith("http://") || absUri.StartsWith("https://"))
             {
-                Uri temp = new Uri(absUri);
-                absUri = temp.AbsolutePath;
+                absUri = new Uri(absUri).AbsolutePath;
             }
             return absUri;
         }

@@ -18,9 +18,7 @@ namespace MediaProtect.Configuration
 
         public static string ConfigFile
         {
-            // String.Format with no arguments still parses the text as a format string, so a brace
-            // in the folder constant would throw a FormatException here.
-            get { return IOHelper.MapPath(String.Format(Constants.MediaProtectConfigFolder + "/mediaprotect.config")); }
+            get { return IOHelper.MapPath(Constants.MediaProtectConfigFolder + "/mediaprotect.config"); }
         }
 
         /// <summary>
@@ -34,8 +32,7 @@ namespace MediaProtect.Configuration
             // folder; the load itself uses the mapped path.
             if (IOHelper.GetPhysicalFileSystem(Constants.MediaProtectConfigFolder).FileExists(configPath))
             {
-                var document = XmlHelper.OpenAsXmlDocument(configPath);
-                return document;
+                return XmlHelper.OpenAsXmlDocument(configPath);
             }
             return null;
 

@@ -19,7 +19,6 @@ namespace MediaProtect.Install.InstallerActions
         {
             try
             { 
-                var value = this.RunAllManagedModulesForAllRequestsValue;
                 var xPath = "/configuration/system.webServer/modules";
                 var webConfigPath = GetWebConfigFilePath();
 

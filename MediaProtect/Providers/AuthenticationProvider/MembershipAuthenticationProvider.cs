@@ -50,9 +50,8 @@ namespace MediaProtect.Providers.AuthenticationProvider
             // ordinal default string order.
             var roles =
                 Roles.GetAllRoles()
-                    .Where(x => !(Config.ExcludeRoles.Contains(x, StringComparer.InvariantCultureIgnoreCase)))
-                    .OrderBy(x => x)
-                    .Select(x => x);
+                    .Where(x => !Config.ExcludeRoles.Contains(x, StringComparer.InvariantCultureIgnoreCase))
+                    .OrderBy(x => x);
             return roles.ToList();
         }
 

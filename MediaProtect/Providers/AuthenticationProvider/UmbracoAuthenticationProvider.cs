@@ -55,9 +55,8 @@ namespace MediaProtect.Providers.AuthenticationProvider
             // Excluded roles are matched ignoring case, and the remaining roles are sorted.
             var roles =
                 ContextHelper.Services.MemberService.GetAllRoles()
-                    .Where(x => !(Config.ExcludeRoles.Contains(x, StringComparer.InvariantCultureIgnoreCase)))
-                    .OrderBy(x => x)
-                    .Select(x => x);
+                    .Where(x => !Config.ExcludeRoles.Contains(x, StringComparer.InvariantCultureIgnoreCase))
+                    .OrderBy(x => x);
             return roles.ToList();
         }
 
