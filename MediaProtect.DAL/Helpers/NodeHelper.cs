@@ -10,7 +10,7 @@ namespace MediaProtect.DAL.Helpers
     public static class NodeHelper
     {
         /// <summary>
-        /// Get NodeGuid to Id
+        /// Get NodeId to Guid
         /// </summary>
         /// <param name="nodeId">NodeId (int)</param>
         public static Guid NodeIdToGuid(int nodeId)
@@ -21,7 +21,7 @@ namespace MediaProtect.DAL.Helpers
 
 
         /// <summary>
-        /// Get NodeId to Guid
+        /// Get NodeGuid to Id
         /// </summary>
         /// <param name="nodeGuid">NodeId as Guid</param>
         public static int NodeGuidToId(Guid nodeGuid)

@@ -185,7 +185,7 @@ namespace MediaProtect.Controllers
                 model.NoRightsNodeId = Config.DefaultErrorNode;
             }
 
-            // Persisted is set with IsProtected, a different call from IsMediaItemProtected above.
+            // Persisted is set with IsProtected, a different call from IsProtectedBySimpleProtectionInternal above.
             model.Persisted = MediaAccess.IsProtected(nodeId);
 
             return model;

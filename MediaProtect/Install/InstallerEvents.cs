@@ -26,7 +26,7 @@ namespace MediaProtect.Install
         {
             //Update
             var seedVersion = new SemVersion(0, 0, 0);
-            var dbVersion = ApplicationContext.Current.Services.MigrationEntryService.GetAll("MediaProtect").OrderByDescending(x => x.Version, SemVersion.PrecedenceComparer).FirstOrDefault();
+            var dbVersion = ApplicationContext.Current.Services.MigrationEntryService.GetAll(MediaProtect.Constants.MigrationsProductName).OrderByDescending(x => x.Version, SemVersion.PrecedenceComparer).FirstOrDefault();
             if (dbVersion != null)
             {
                 seedVersion = dbVersion.Version;
@@ -42,7 +42,7 @@ namespace MediaProtect.Install
             }
 
             var migrationRunner = new MigrationRunner(ApplicationContext.Current.Services.MigrationEntryService, ApplicationContext.Current.ProfilingLogger.Logger, seedVersion,
-                mediaProtectVersion, "MediaProtect");
+                mediaProtectVersion, MediaProtect.Constants.MigrationsProductName);
 
             try
             {

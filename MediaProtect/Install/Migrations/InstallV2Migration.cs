@@ -10,7 +10,7 @@ namespace MediaProtect.Install.Migrations
     /// <summary>
     /// Runs when migrating past 1.0.0, including on a first install from 0.0.0.
     /// </summary>
-    [Migration("1.0.0", 1, "MediaProtect")]
+    [Migration("1.0.0", 1, Constants.MigrationsProductName)]
     public class InstallV2Migration : MigrationBase
     {
         public InstallV2Migration(ISqlSyntaxProvider sqlSyntax, ILogger logger)
@@ -41,8 +41,6 @@ namespace MediaProtect.Install.Migrations
             var installer = new InstallHttpModule { Name = "MediaProtect Http Module", TypeName = "MediaProtect.Modules.MediaProtectModule" };
             installer.Install();
 
-            // Setting true makes the installer always rewrite web.config, even when the attribute
-            // already holds true.
             var setrunallmanaged = new SetRunAllManagedModulesForAllRequests { RunAllManagedModulesForAllRequestsValue = true };
             setrunallmanaged.Install();
 
