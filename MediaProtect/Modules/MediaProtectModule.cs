@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Web;
 using MediaProtect.Configuration;
 using MediaProtect.Helpers;
@@ -90,7 +91,7 @@ namespace MediaProtect.Modules
         {
             var application = (HttpApplication)sender;
             var result = application.Context.Items[RequestedItemKey] as ValidationResult;
-            if (result == null || application.Response.StatusCode != 200)
+            if (result == null || application.Response.StatusCode != (int)HttpStatusCode.OK)
             {
                 return;
             }
